@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LinkOpener : MonoBehaviour
+{
+    public void OpenLink(string url)
+    {
+        Application.OpenURL(url);
+    }
+}
