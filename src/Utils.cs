@@ -29,6 +29,6 @@ public struct SpriteAnimList
 // Состояние NPC
 public enum NPCState { Normal, Target, Indulgence, Death, Player }
 
-internal enum ClouderMode { Queue, ReplaceOldest, IgnoreOverflow }
+internal enum ClouderMode { Synchronized, ReplaceOldest, IgnoreOverflow }
 
 internal enum QueueMode { IgnoreNew, PopOldest }
