@@ -7,10 +7,10 @@ public class ComicsTests : World
     [Fact]
     public void Job7_ComicsClicksThroughImagesThenLoadsLevel1()
     {
-        Host.Register("Level1", () => Scenes.Make("Level1"));
         Load("Comics");
-        var page = Find<Comics>().GetComponent<Image>();
-        var indicator = Find<Comics>().Get<Image>("continueIndicatorImage");
+        var comics = Find<Comics>();
+        var page = comics.GetComponent<Image>();
+        var indicator = comics.Get<Image>("continueIndicatorImage");
         Host.Click();
         Host.Step();
         Assert.Equal("comics 1", page.sprite.name);
@@ -22,6 +22,12 @@ public class ComicsTests : World
         Host.Run(0.4f);
         Assert.Equal("comics 2", page.sprite.name);
         Assert.Equal(0f, indicator.color.a);
+        comics.PreviousImage();
+        Host.Run(0.4f);
+        Assert.Equal("comics 1", page.sprite.name);
+        comics.NextImage();
+        Host.Run(0.4f);
+        Assert.Equal("comics 2", page.sprite.name);
 
         Host.Run(1f);
         Host.Click();

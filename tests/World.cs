@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -24,15 +25,29 @@ public abstract class World
         Host.Step();
     }
 
-    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
-}
-
-public static class Fields
-{
-    public static T Get<T>(this object target, string field)
+    // Level1 built and woken, before its first frame; without the laser where a test needs no deaths.
+    protected static void Level1(bool laser = true)
     {
-        for (var type = target.GetType(); ; type = type.BaseType)
-            if (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } info)
-                return (T)info.GetValue(target);
+        Load("Level1");
+        Find<LaserOfDeath>().gameObject.SetActive(laser);
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
+    protected static T[] FindAll<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None);
+
+    protected static string Output(Action action)
+    {
+        var writer = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return writer.ToString();
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name;
+        public virtual string name { get; set; }
 
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
         public static bool operator ==(Object a, Object b) => a is null ? !b : b is null ? !a : ReferenceEquals(a, b);
@@ -86,6 +86,13 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
+
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
@@ -186,8 +193,7 @@ namespace UnityEngine
         internal bool done;
         private readonly Stack<IEnumerator> stack = new();
         private object wait;
-        private float resumeAt;
-        private int yieldFrame;
+        private int resumeFrame;
 
         internal Coroutine(IEnumerator routine)
         {
@@ -195,11 +201,11 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Ready => Host.frame > yieldFrame && wait switch
+        internal bool Ready => Host.frame >= resumeFrame && wait switch
         {
             Coroutine c => c.done,
             CustomYieldInstruction y => !y.keepWaiting,
-            _ => Time.time >= resumeAt
+            _ => true
         };
 
         internal void Tick()
@@ -219,8 +225,8 @@ namespace UnityEngine
                     continue;
                 }
                 wait = top.Current;
-                yieldFrame = Host.frame;
-                resumeAt = wait is WaitForSeconds w ? Time.time + w.seconds : 0f;
+                var frames = wait is WaitForSeconds w ? Math.Ceiling(w.seconds / Time.fixedDeltaTime - 0.001) : 1;
+                resumeFrame = Host.frame + Math.Max(1, (int)frames);
                 return;
             }
         }
