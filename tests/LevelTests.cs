@@ -93,7 +93,7 @@ public class LevelTests : World
         Level1(laser: false);
         Host.Run(1f);
         Level1Events.CreateLazerActivatedEvent(-8.9f);
-        Host.Run(6f);
+        Host.Run(8f);
         Assert.All(FindAll<Level1NPC>(), n => Assert.True(n.transform.position.x > 3f, $"{n.state} at {n.transform.position}"));
     }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
         public override bool Equals(object other) => other is Vector2 v && v == this;
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -181,7 +180,6 @@ namespace UnityEngine
         public static Color yellow => new(1, 0.92f, 0.016f);
         public static Color gold => new(1, 0.84f, 0);
         public static Color softRed => new(0.86f, 0.35f, 0.35f);
-        public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
     }
 
     public static class Random
