@@ -12,8 +12,7 @@ string shown = null;
 Scenes.Register();
 SceneManager.LoadScene("MainMenu");
 Play(0.1f);
-var menuBest = Object.FindAnyObjectByType<MainMenuBestRecordUI>().BestRecordText;
-Console.WriteLine(menuBest.gameObject.activeSelf ? menuBest.text : "Best record hidden: none saved");
+BestRecord();
 
 Object.FindAnyObjectByType<WindowMovement>().ShowWindow();
 Play(1f);
@@ -48,9 +47,14 @@ records.ShowScore();
 Play(15f);
 records.ShowScore();
 Play(0.1f);
-var best = Object.FindAnyObjectByType<MainMenuBestRecordUI>().BestRecordText;
-Console.WriteLine(best.gameObject.activeSelf ? best.text : "Best record hidden: none saved");
+BestRecord();
 return 0;
+
+static void BestRecord()
+{
+    var best = Object.FindAnyObjectByType<MainMenuBestRecordUI>().BestRecordText;
+    Console.WriteLine(best.gameObject.activeSelf ? best.text : "Best record hidden: none saved");
+}
 
 // Runs frames; prints the screen once a scene has started, and every 10 simulated seconds.
 void Play(float seconds, Func<bool> until = null)

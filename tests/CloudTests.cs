@@ -23,8 +23,6 @@ public class CloudTests : World
         return cloud;
     }
 
-    private static string[] Clouds() => FindAll<Cloud>().Select(c => c.Get<TextMeshProUGUI>("tmp").text).ToArray();
-
     // The texts in the order they were first seen over the given time.
     private static string Seen(float seconds)
     {

@@ -7,8 +7,6 @@ using Xunit;
 
 public class RatingTests : World
 {
-    private static string[] Clouds() => FindAll<Cloud>().Select(c => c.Get<TextMeshProUGUI>("tmp").text).ToArray();
-
     // Level1 after its first frames, NPCs on the stage, the rating held still unless a test lets it move.
     private static RatingSystem Level(bool still = true)
     {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,8 @@ public abstract class World
 
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
     protected static T[] FindAll<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None);
+
+    protected static string[] Clouds() => FindAll<Cloud>().Select(c => c.Get<TMPro.TextMeshProUGUI>("tmp").text).ToArray();
 
     protected static string Output(Action action)
     {
