@@ -31,7 +31,7 @@ public class Cloud : MonoBehaviour
         initScale = transform.localScale;
     }
 
-    void Start()
+    void OnEnable()
     { 
         if (tmp == null)
             tmp = GetComponentInChildren<TextMeshProUGUI>();

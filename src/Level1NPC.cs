@@ -123,7 +123,7 @@ public class Level1NPC : NPC
         {
             Turn();
         }
-        while (Mathf.Abs(transform.position.x - x) > 0.1f)
+        while (Mathf.Abs(transform.position.x - x) > 0.1f && (transform.position.x < x) == goingRight)
         {
             if (Physics2D.Raycast(new Vector3(x, transform.position.y), underfootDir, 10f, raycastLayers))
             {

@@ -121,6 +121,11 @@ public class RatingSystem : MonoBehaviour
         StartCoroutine(AudienceReactionRoutine());
     }
 
+    private void OnDestroy()
+    {
+        Level1Events.level1NPCDeathEvent -= NPCDeath;
+    }
+
     public float GetMaxRating()
     {
         return maxRating;

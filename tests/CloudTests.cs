@@ -55,6 +55,12 @@ public class CloudTests : World
         Find<Cloud>().Remove();
         Host.Run(0.2f);
         Assert.Empty(Clouds());
+
+        // A cloud without its text and image set finds them itself before the clouder gives it the message.
+        clouder.Set("cloudVariants", new[] { Scenes.Cloud().Set("tmp", null).Set("img", null) });
+        clouder.CreateCloud("Снова");
+        Host.Run(0.3f);
+        Assert.Equal(new[] { "Снова" }, Clouds());
     }
 
     [Theory]

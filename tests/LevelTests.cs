@@ -95,6 +95,17 @@ public class LevelTests : World
         Level1Events.CreateLazerActivatedEvent(-8.9f);
         Host.Run(8f);
         Assert.All(FindAll<Level1NPC>(), n => Assert.True(n.transform.position.x > 3f, $"{n.state} at {n.transform.position}"));
+
+        // At its top speed an NPC's step (0.204) jumps over the spot it runs to: it stops there all the same.
+        Level1Events.CreateLazerDeactivatedEvent();
+        var npc = FindAll<Level1NPC>().First().Set("safeOffset", 4f);
+        npc.speed = 10.2f;
+        var spot = npc.Get<Bounds>("bounds").max.x - 2;
+        npc.transform.position = new Vector3(spot - 1.122f, 1);
+        Host.Run(0.3f);
+        Level1Events.CreateLazerActivatedEvent(-8.9f);
+        Host.Run(1f);
+        Assert.False(npc.Get<bool>("moving"));
     }
 
     [Fact]

@@ -52,6 +52,12 @@ public class RatingTests : World
         npcs.Last(n => n.state == NPCState.Target).Kill();
         Host.Step();
         Assert.Equal(100f, RatingSystem.Rating);
+
+        // The level loaded again: the rating system of the last one is gone and counts no more deaths.
+        Level();
+        RatingSystem.Rating = 50;
+        FindAll<Level1NPC>().First(n => n.state == NPCState.Normal).Kill();
+        Assert.Equal(51f, RatingSystem.Rating);
     }
 
     [Theory]
