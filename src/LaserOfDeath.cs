@@ -44,7 +44,7 @@ public class LaserOfDeath : MonoBehaviour
     private void Start()
     {
         startOffset = collider.bounds.extents.x * 2;
-        Debug.Log("Start offset: " + startOffset.ToString());
+        Debug.Log("Start offset: " + startOffset);
         if (float.IsNaN(initAlpha))
         {
             initAlpha = spriteRenderer.color.a;

@@ -299,7 +299,7 @@ public class Level1NPC : NPC
         var pos = transform.position;
         Gizmos.color = Color.red;
         Gizmos.DrawRay(pos, forwardDir);
-        Gizmos.DrawRay(pos, (transform.localScale.y + 0.05f) * (Vector3)underfootDir);
+        Gizmos.DrawRay(pos, (transform.localScale.y + 0.05f) * underfootDir);
         Gizmos.DrawRay(pos, nextStepDir);
         Gizmos.DrawRay(pos, jumpDir);
         Gizmos.color = Color.green;

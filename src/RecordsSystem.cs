@@ -146,7 +146,7 @@ public class RecordsSystem : MonoBehaviour
 
     IEnumerator TotalTimeAnimation(TextMeshProUGUI text, float time)
     {
-        text.text = TimeSpan.FromSeconds(0).ToString(@"mm\:ss");;
+        text.text = TimeSpan.FromSeconds(0).ToString(@"mm\:ss");
 
         for (float i = 0; i < time; i += 2)
         {
