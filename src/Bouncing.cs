@@ -96,7 +96,7 @@ public class Bouncing : MonoBehaviour
         }
         else if (pos.y > topBound + objectRadius)
         {
-            velocity = new Vector3(0f, 0f, 0f);
+            velocity = Vector3.zero;
             pos = startPos;
         }
     }
@@ -106,7 +106,7 @@ public class Bouncing : MonoBehaviour
         velocity = rigidbody.linearVelocity;
         if (randomizeStartDirection)
         {
-            var angle = Random.Range(-randomAngle, randomAngle) * (Mathf.PI / 180);
+            var angle = Random.Range(-randomAngle, randomAngle) * Mathf.Deg2Rad;
             var randDirection =
                 new Vector2(startDirection.magnitude * Mathf.Sin(angle), startDirection.magnitude * Mathf.Cos(angle));
             velocity = randDirection.normalized * startSpeed;
