@@ -28,7 +28,7 @@ public class Bouncing : MonoBehaviour
     private void Awake()
     {
         rigidbody = GetComponent<Rigidbody2D>();
-        SetVelocity(out var velocity);
+        GetStartVelocity(out var velocity);
         rigidbody.linearVelocity = velocity;
         startPos = transform.position;
     }
@@ -47,7 +47,7 @@ public class Bouncing : MonoBehaviour
         if (speed == 0f && pos == startPos)
         {
             transform.position = startPos;
-            SetVelocity(out velocity);
+            GetStartVelocity(out velocity);
         }
         else
         {
@@ -101,7 +101,7 @@ public class Bouncing : MonoBehaviour
         }
     }
 
-    private void SetVelocity(out Vector3 velocity)
+    private void GetStartVelocity(out Vector3 velocity)
     {
         velocity = rigidbody.linearVelocity;
         if (randomizeStartDirection)

@@ -10,7 +10,7 @@ public static class Level1Events
         switchTrapdoorEvent?.Invoke(state);
     }
 
-    public delegate void Level1NPCDelegate(Level1NPC NPC);
+    public delegate void Level1NPCDelegate(Level1NPC npc);
     public static event Level1NPCDelegate level1NPCDeathEvent;
 
     public static void CreateLevel1NPCDeathEvent(Level1NPC npc)

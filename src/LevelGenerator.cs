@@ -50,21 +50,21 @@ public class LevelGenerator : MonoBehaviour
                 if (Random.Range(0, normalPlatformCount + specialPlatformCount) < specialPlatformCount)
                 {
                     specialPlatformCount--;
-                    List<int> scopes = new();
+                    List<int> specialTypes = new();
                     if (trapdoorCount > 0)
                     {
-                        scopes.Add(0);
+                        specialTypes.Add(0);
                     }
                     if (delayedTrapdoorCount > 0)
                     {
-                        scopes.Add(1);
+                        specialTypes.Add(1);
                     }
                     if (linkedTrapdoorCount > 0)
                     {
-                        scopes.Add(2);
+                        specialTypes.Add(2);
                     }
-                    int scopeType = Random.Range(0, scopes.Count);
-                    switch (scopes[scopeType])
+                    int typeIndex = Random.Range(0, specialTypes.Count);
+                    switch (specialTypes[typeIndex])
                     {
                         case 1:
                             InstantiatePlatform(DelayedTrapdoors, i);
